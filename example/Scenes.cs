@@ -170,7 +170,7 @@ public static class Scenes
         st.objmanager = menu;
         st.objwait = wait;
         st.objtoanim = Objs("statanim", 6, m.objstats);
-        st.objtoanim[5].GetComponent<Animator>().states["gohide"] = "hide";
+        st.objtoanim[5].GetComponent<Animator>().states = new Dictionary<string, string> { ["gohide"] = "hide", ["goshow"] = "show" };
         st.objresult = Objs("stat", 6, m.objstats);
 
         var se = setting.AddComponent<managesetiing>();

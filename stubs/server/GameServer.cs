@@ -66,12 +66,13 @@ public class GameServer
     void Serve(TcpClient client)
     {
         using (client)
+        try
         {
             var stream = client.GetStream();
             var reader = new StreamReader(stream);
             var request = reader.ReadLine()?.Split(' ');
             while (!string.IsNullOrEmpty(reader.ReadLine())) { }
-            if (request == null || request.Length < 2) return;
+            if (request == null || request.Length < 2 || request[0] != "GET") return;
             var uri = new Uri(new Uri("http://localhost/"), request[1]);
             var page = uri.AbsolutePath.Substring(uri.AbsolutePath.LastIndexOf('/') + 1);
             string status = "200 OK", type = "text/plain";
@@ -98,6 +99,7 @@ public class GameServer
             stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\nContent-Type: " + type + "\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n"));
             stream.Write(body);
         }
+        catch (Exception) { }
     }
 
     Player P(int id) => players.FirstOrDefault(p => p.id == id);
@@ -136,12 +138,12 @@ public class GameServer
             }
             case "getmyturn.php":
                 return List(games.Where(g => g.p2 == Int("id") && g.s2 == null).Select(g =>
-                    g.id + "%" + P(g.p1).nick + "/" + Category(g.mode) + "/" + g.created.ToString("dd/MM HH:mm") + "/" + P(g.p1).avt + "/" + P(g.p1).flag));
+                    g.id + "%" + P(g.p1).nick + "/" + Category(g.mode) + "/" + g.created.ToString("dd-MM HH:mm") + "/" + P(g.p1).avt + "/" + P(g.p1).flag));
             case "getmypending2.php":
                 return List(games.Where(g => g.p1 == Int("id") && g.s2 == null).Select(g =>
                 {
                     var o = P(g.p2);
-                    return (o?.nick ?? "?") + "%" + Category(g.mode) + "%" + (g.s1 ?? 0) + "%" + (g.joined ? 0 : 1) + "%" + g.created.ToString("dd/MM HH:mm")
+                    return (o?.nick ?? "?") + "%" + Category(g.mode) + "%" + (g.s1 ?? 0) + "%" + (g.joined ? 0 : 1) + "%" + g.created.ToString("dd-MM HH:mm")
                         + "%" + (o?.avt ?? 0) + "%" + (o?.flag ?? 0) + "%0%" + g.id;
                 }));
             case "deletegame.php":
