@@ -90,6 +90,7 @@ public class managehistory : MonoBehaviour {
    					
    					i++;
    				}			
+   				nbrhisto=0;
    					   				
    				if (page>0)
    				{
