@@ -73,6 +73,7 @@ public class managesetiing : MonoBehaviour {
 		}
 		setspritesound();
 		setlanguage(PlayerPrefs.GetInt("quizitlg"));
+		ischange=false;
 
 	}
 	public void nextflag()

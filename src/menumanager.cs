@@ -60,6 +60,7 @@ public class menumanager : MonoBehaviour
     public GameObject objfriend;
     public GameObject objstats;
     public GameObject objsetting;
+    public GameObject objshop;
     public GameObject objbtnnewgame;
     public GameObject objnewgame;
     public GameObject objnewphase1;
@@ -160,6 +161,7 @@ public class menumanager : MonoBehaviour
     }
     public void clickshop()
     {
+        objshop.SetActive(true);
     }
     public void clickhistory()
     {

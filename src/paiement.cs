@@ -51,6 +51,12 @@ public class paiement : MonoBehaviour {
         AndroidInAppPurchaseManager.Instance.RetrieveProducDetails();
     }
 
+    private void OnDestroy()
+    {
+        AndroidInAppPurchaseManager.ActionProductPurchased -= new System.Action<BillingResult>(OnProductPurchased);
+        AndroidInAppPurchaseManager.ActionProductConsumed -= new System.Action<BillingResult>(OnProductConsumed);
+    }
+
     private static void OnBillingConnected(BillingResult result)
     {
         AndroidInAppPurchaseManager.ActionBillingSetupFinished -= new System.Action<BillingResult>(OnBillingConnected);

@@ -20,6 +20,12 @@ public class postfb : MonoBehaviour {
         IOSSocialManager.OnTwitterPostResult += HandleOnTwitterPostResult;
     }
 
+    private void OnDestroy()
+    {
+        IOSSocialManager.OnFacebookPostResult -= HandleOnFacebookPostResult;
+        IOSSocialManager.OnTwitterPostResult -= HandleOnTwitterPostResult;
+    }
+
     public void gopostfb(bool change)
     {
         if (change)
