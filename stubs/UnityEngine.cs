@@ -74,13 +74,10 @@ namespace UnityEngine
     public class Component : Object
     {
         public GameObject gameObject;
-        public Transform transform => gameObject.transform;
         public T GetComponent<T>() where T : Component => gameObject.GetComponent<T>();
     }
 
-    public class Behaviour : Component { }
-
-    public class MonoBehaviour : Behaviour
+    public class MonoBehaviour : Component
     {
         internal bool awoken, started;
 
