@@ -86,7 +86,6 @@ public static class Scenes
         m.spriteavt = Sprites("avt", 10);
         m.spriteflag = Sprites("flag", 10);
         m.spritesublevel = Sprites("sublevel", 9);
-        m.objsounds = Objs("sound", 2, menu);
         m.objbtnnewgame = Obj("btnnewgame", main);
         m.objbtnnewgame.GetComponent<Button>().interactable = false;
         m.objbonuslikefb = Obj("bonuslikefb", main, false);
@@ -202,5 +201,8 @@ public static class Scenes
         Obj("notification").AddComponent<managenotification>();
         Obj("PushSampleIOS").AddComponent<PushScript>();
         Fill();
+        var pm = msg.GetComponent<managepopmsg>();
+        m.objsounds = new[] { pm.objaudiofail, pm.objaudioerror, g.objsoundtimerlow, g.objaudiocorrect, g.objaudiowrong, g.objaudioload, g.objaudiobeep, g.objaudiodblbip,
+            r.objsoundvictory, r.objsoundloose, r.objaudiowait, yourturn.objsoundappear, yourturn.objsounddisapear, pending.objsoundappear, pending.objsounddisapear };
     }
 }

@@ -27,7 +27,19 @@ public class ExtrasTests : Play
         Do("setting changesound false");
         Do("setting gook", 1);
         Assert.Equal(3, Count("scene loaded: main"));
-        Assert.True(Obj("sound0").GetComponent<AudioSource>().mute);
+        Do("menu clickfriend");
+        Do("type objfield x");
+        Do("friend addfriend", 0.5);
+        Assert.Equal("strnotfound", Text("objcontent"));
+        Assert.Equal(0, Count("objaudioerror: sound"));
+
+        Do("menu clicksetting");
+        Do("setting changesound true");
+        Do("setting gook", 1);
+        Do("menu clickfriend");
+        Do("type objfield x");
+        Do("friend addfriend", 0.5);
+        Assert.Equal(1, Count("objaudioerror: sound"));
     }
 
     [Fact]

@@ -40,7 +40,6 @@ public class MenuTests : Play
         Finish(bob, alice, 100, 250);
         Server($"gamecreate.php?id={bob}&idp2={alice}&mode=11");
         Server($"gamecreate.php?id={alice}&idp2=0&mode=20");
-        PlayerPrefs.SetInt("quizitsound", 0);
         Load("main");
         Assert.Equal("alice", Text("infouser/objname"));
         Assert.Equal("avt0", Obj("infouser/objavt").GetComponent<Image>().sprite.name);
@@ -52,7 +51,6 @@ public class MenuTests : Play
         Assert.Equal("(1)", Text("objnbryourturn"));
         Assert.Equal("(1)", Text("objnbrpending"));
         Assert.Equal("1", Text("objhistonotif"));
-        Assert.True(Obj("sound0").GetComponent<AudioSource>().mute);
 
         Server($"gamecreate.php?id={bob}&idp2={alice}&mode=12");
         Do("menu refreshmyturn", 0.5);
