@@ -462,6 +462,7 @@ public class managegame : MonoBehaviour {
    			if (!string.IsNullOrEmpty(www.error))
    			{
    	    		    error(true);
+   	    		    yield break;
    	 		}
    	    	else
    	    	{   	    	

@@ -76,6 +76,21 @@ public class GameTests : Play
     }
 
     [Fact]
+    public void AQuestionThatFailsToLoadShowsTheErrorAndTheGameDoesNotStart()
+    {
+        Register("alice");
+        Do("menu clicknewgame");
+        Do("menu clickrandom");
+        Do("menu clickfirstcat 3", 1);
+        Program.Do("menu clicksubcat 1");
+        while (!Out.Contains("1/6")) Engine.Run(0.02);
+        server.Stop();
+        Engine.Run(4);
+        Assert.Equal("strcontentconnectionerror", Text("objcontent"));
+        Assert.Equal(0, Count("objaudiobeep: sound"));
+    }
+
+    [Fact]
     public void TheJokerTakesTwoWrongAnswersForFiftyCoins()
     {
         Register("alice");
