@@ -36,7 +36,7 @@ public class managestats : MonoBehaviour {
 		objnext.GetComponent<Button>().interactable=false;
 		objprevious.GetComponent<Button>().interactable=false;
 		page=0;
-		max=objmanager.GetComponent<menumanager>().listmode.Length-1;
+		max=objmanager.GetComponent<menumanager>().listmode.Length;
 		StartCoroutine(getstats());
 	}
 	void Update()

@@ -85,7 +85,7 @@ public class FriendHistoryStatsTests : Play
         int bobby = Register("bobby");
         int alice = Register("alice");
         Finish(bobby, alice, 100, 200, 1);
-        Finish(bobby, alice, 300, 200, 61);
+        Finish(bobby, alice, 300, 200, 71);
         Load("main");
         Do("menu clickstats", 0.5);
         Assert.Equal(("strallmode", "2", "1", "1", "50%"), (Text("objtitre"), Text("stat0"), Text("stat1"), Text("stat2"), Text("stat3")));
@@ -93,7 +93,7 @@ public class FriendHistoryStatsTests : Play
         Assert.Equal(("History", "1", "200"), (Text("objtitre"), Text("stat0"), Text("stat5")));
         Do("stats goprevious", 0.5);
         Do("stats goprevious", 0.5);
-        Assert.Equal(("Nature", "1", "0%"), (Text("objtitre"), Text("stat0"), Text("stat3")));
+        Assert.Equal(("Literature", "1", "0%"), (Text("objtitre"), Text("stat0"), Text("stat3")));
         Do("stats gonext", 0.5);
         Assert.Equal("strallmode", Text("objtitre"));
     }
