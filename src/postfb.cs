@@ -56,6 +56,7 @@ public class postfb : MonoBehaviour {
         tex.Apply();
 
         AndroidSocialGate.StartShareIntent("Quiz It", txt[PlayerPrefs.GetInt("quizitlg")] + " http://goo.gl/AfSSfp", tex, "facebook.katana");
+        managebonus();
         Object.Destroy(tex);
     }
 
@@ -69,6 +70,7 @@ public class postfb : MonoBehaviour {
         tex.Apply();
 
         AndroidSocialGate.StartShareIntent("Quiz It", txt[PlayerPrefs.GetInt("quizitlg")] + " http://goo.gl/AfSSfp", tex, "twi");
+        managebonus();
         Object.Destroy(tex);
     }
 

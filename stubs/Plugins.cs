@@ -106,11 +106,10 @@ public static class IOSSocialManager
 
 public static class AndroidSocialGate
 {
-    // Shows the share sheet; once the post is made, the phone reports it done to that app's action.
+    // Shows the share sheet; as on the phone, what the player then does with it is not reported back.
     public static void StartShareIntent(string caption, string message, Texture2D picture, string app)
     {
         Console.WriteLine("share sheet " + caption + ": " + message + " (picture " + picture.width + "x" + picture.height + ", " + app + ")");
-        (app.Contains("facebook") ? IOSSocialManager.OnFacebookPostResult : IOSSocialManager.OnTwitterPostResult)(new ISN_Result(true));
     }
 }
 
