@@ -348,7 +348,7 @@ public class menumanager : MonoBehaviour
         {
             string[] tosplit = www.text.Split("&"[0]);
 
-            if (version < float.Parse(tosplit[6]))
+            if (version < float.Parse(tosplit[6], System.Globalization.CultureInfo.InvariantCulture))
             {
                 SceneManager.LoadScene("update");
             }

@@ -61,6 +61,11 @@ public class MenuTests : Play
     public void ANewerVersionLoadsUpdateAndAFailedRequestReloadsMainOnOk()
     {
         Register("alice");
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        Load("main");
+        System.Globalization.CultureInfo.CurrentCulture = culture;
+        Assert.Equal(0, Count("scene loaded: update"));
         server.version = 3.1;
         Load("main");
         Assert.Equal(1, Count("scene loaded: update"));
@@ -70,7 +75,7 @@ public class MenuTests : Play
         Assert.True(Shown("popup"));
         Assert.Equal("strcontentconnectionerror", Text("objcontent"));
         Do("msg clickok");
-        Assert.Equal(4, Count("scene loaded: main"));
+        Assert.Equal(5, Count("scene loaded: main"));
     }
 
     [Fact]
