@@ -142,7 +142,7 @@ public class menumanager : MonoBehaviour
             PlayerPrefs.SetInt("quizitbonusfblike",1);
             setupbonus(100);
         }
-        urlmaj = urlmaj + name;
+        urlmaj = urlmaj + WWW.EscapeURL(name);
         urlgetpending = urlgetpending + id.ToString() + "&lg=" + lg.ToString();
         urlmyturn = urlmyturn + id.ToString() + "&lg=" + lg.ToString();
         urllistfolder = urllistfolder + "lg=" + lg.ToString();
@@ -237,7 +237,7 @@ public class menumanager : MonoBehaviour
 
     IEnumerator showcatanim(string anim)
     {
-        for (i = 0; i < 8; i++)
+        for (int i = 0; i < 8; i++)
         {
             objlistcat[i].GetComponent<TextMeshProUGUI>().SetText(listmode[i]);
             objlistcattoanim[i].GetComponent<Animator>().SetTrigger(anim);
@@ -393,7 +393,7 @@ public class menumanager : MonoBehaviour
     {
         for (i = 0; i < nbrpending; i++)
         {
-            objlistpending[i].SetActive(false);
+            Destroy(objlistpending[i]);
         }
         WWW www = new WWW(urlgetpending);
         yield return www;
@@ -456,7 +456,7 @@ public class menumanager : MonoBehaviour
     {
         for (i = 0; i < nbrmyturn; i++)
         {
-            objlistyourturn[i].SetActive(false);
+            Destroy(objlistyourturn[i]);
         }
         WWW www = new WWW(urlmyturn);
         yield return www;
