@@ -352,7 +352,7 @@ public class managegame : MonoBehaviour {
    	    else
    	    {   	  
    	       
-   	        string[] tosplit=www.text.Split("/"[0]);	     
+   	        string[] tosplit=www.text.Split('/');	     
    	        idgame=int.Parse(tosplit[0]); 
    	        
    			isp1=true;   			
@@ -414,7 +414,7 @@ public class managegame : MonoBehaviour {
    	    }
    	    else
    	    {   	    
-   			listids = www.text.Split("&"[0]);
+   			listids = www.text.Split('&');
    			 
    	   		if (listids.Length==6 || listids.Length==7)
    	   		{
@@ -466,7 +466,7 @@ public class managegame : MonoBehaviour {
    	 		}
    	    	else
    	    	{   	    	
-   				string[] tosplit=www.text.Split("&"[0]);				
+   				string[] tosplit=www.text.Split('&');				
    				
    				listquestion[i]=tosplit[0];
    				lista1[i]=tosplit[2];

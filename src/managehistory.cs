@@ -56,7 +56,7 @@ public class managehistory : MonoBehaviour {
    	    {
    	    	Debug.Log(www.text);  
    		   
-   	        string[] tosplit=www.text.Split("&"[0]);	     
+   	        string[] tosplit=www.text.Split('&');	     
    	        nbrentry=int.Parse(tosplit[0]); 
 		
    			if (nbrentry>0)
@@ -69,7 +69,7 @@ public class managehistory : MonoBehaviour {
    				i=0;
    				while (i<nbrentry)
    				{
-   					string[] tosplit2=tosplit[i+1].Split("%"[0]);
+   					string[] tosplit2=tosplit[i+1].Split('%');
    				
    					Sprite sprflag2=objmanager.GetComponent<menumanager>().spriteflag[int.Parse(tosplit2[6])] ;
    					Sprite spravt2=objmanager.GetComponent<menumanager>().spriteavt[int.Parse(tosplit2[5])] ;
@@ -159,7 +159,7 @@ public class managehistory : MonoBehaviour {
   	{
   		Debug.Log(str);
   		
-  		string[] tempstr=str.Split("/"[0]);
+  		string[] tempstr=str.Split('/');
   		if (tempstr.Length==2)
   		{
   			int yourscore=int.Parse(tempstr[0]);

@@ -133,7 +133,7 @@ public class manageresult : MonoBehaviour {
 			{
 				isp2known=true;
 				idp2=idfriend;
-				string[] tosplit = www.text.Split("&"[0]);
+				string[] tosplit = www.text.Split('&');
 
 				lvl2=(int.Parse (tosplit[0]))/1000+1;
 				avt2=int.Parse (tosplit[1]);
@@ -160,7 +160,7 @@ public class manageresult : MonoBehaviour {
 		}else{
 			Debug.Log (www.text);
 			objaudiowait.GetComponent<AudioSource>().Stop();
-			string[] tosplit = www.text.Split("&"[0]);
+			string[] tosplit = www.text.Split('&');
 			lvl2=int.Parse(tosplit[3])/1000+1;
 			avt2=int.Parse(tosplit[5]);
 			flag2=int.Parse(tosplit[6]);
@@ -294,7 +294,7 @@ public class manageresult : MonoBehaviour {
 		{
 			error(false);
 		}else{
-			string[] tosplit = www.text.Split("&"[0]);
+			string[] tosplit = www.text.Split('&');
 			//link play1 play2
 			objtitlestats.GetComponent<TextMeshProUGUI>().SetText(objmanage.GetComponent<menumanager>().name+" vs "+name2, 0f);
 			objstats1.GetComponent<TextMeshProUGUI>().SetText(tosplit[0], 0f);
@@ -344,7 +344,7 @@ public class manageresult : MonoBehaviour {
 		{
 			error(false);
 		}else{
-			string[] split =www.text.Split("&"[0]);
+			string[] split =www.text.Split('&');
 			int lg =int.Parse (split[1]);
 			Debug.Log("OPONENT DEVICE ID : "+ split[0]);
 			if(p1)

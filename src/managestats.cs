@@ -61,7 +61,7 @@ public class managestats : MonoBehaviour {
 			error();
 		}else//pas d'erreur ni de donnes de conection
 		{
-			split = www.text.Split("&"[0]);
+			split = www.text.Split('&');
 			showstats();
 		}
 	}

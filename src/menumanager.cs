@@ -268,7 +268,7 @@ public class menumanager : MonoBehaviour
             objnewphase2.SetActive(false);
             objnewphase3.SetActive(true);
 
-            string[] split = www.text.Split("/"[0]);
+            string[] split = www.text.Split('/');
             lengthfolder = int.Parse(split[0]);
             listsubfolder = new string[lengthfolder];
             Debug.Log("There is " + lengthfolder + " cat");
@@ -276,7 +276,7 @@ public class menumanager : MonoBehaviour
             for (int i = 0; i < lengthfolder; i++)
             {
                 listsubfolder[i] = split[i + 1];
-                string[] extract = listsubfolder[i].Split("*"[0]);
+                string[] extract = listsubfolder[i].Split('*');
                 string namesubcat = extract[1];
                 Debug.Log("Show " + i + ") " + namesubcat);
                 if (lengthfolder == 1 || lengthfolder == 3)
@@ -346,7 +346,7 @@ public class menumanager : MonoBehaviour
         }
         else
         {
-            string[] tosplit = www.text.Split("&"[0]);
+            string[] tosplit = www.text.Split('&');
 
             if (version < float.Parse(tosplit[6], System.Globalization.CultureInfo.InvariantCulture))
             {
@@ -403,7 +403,7 @@ public class menumanager : MonoBehaviour
         }
         else
         {
-            string[] split = www.text.Split("&"[0]);
+            string[] split = www.text.Split('&');
             nbrpending = int.Parse(split[0]);
             splitpending = new string[nbrpending];
 
@@ -431,7 +431,7 @@ public class menumanager : MonoBehaviour
             objlistpending[i].transform.SetParent(parentpending.transform);
             objlistpending[i].GetComponent<RectTransform>().anchoredPosition = v3start;
             objlistpending[i].GetComponent<RectTransform>().localScale = v3scale;
-            string[] newsplit = splitpending[i].Split("%"[0]);
+            string[] newsplit = splitpending[i].Split('%');
             bool blocked = false;
             if (newsplit[3] == "1")
             {
@@ -466,7 +466,7 @@ public class menumanager : MonoBehaviour
         }
         else
         {
-            string[] split = www.text.Split("&"[0]);
+            string[] split = www.text.Split('&');
             nbrmyturn = int.Parse(split[0]);
             splitmyturn = new string[nbrmyturn];
 
@@ -494,11 +494,11 @@ public class menumanager : MonoBehaviour
             objlistyourturn[i].transform.SetParent(parentmyturn.transform);
             objlistyourturn[i].GetComponent<RectTransform>().anchoredPosition = v3start;
             objlistyourturn[i].GetComponent<RectTransform>().localScale = v3scale;
-            string[] newsplit = splitmyturn[i].Split("%"[0]);
+            string[] newsplit = splitmyturn[i].Split('%');
 
             int idgame = int.Parse(newsplit[0]);
 
-            newsplit = newsplit[1].Split("/"[0]);
+            newsplit = newsplit[1].Split('/');
 
             objlistyourturn[i].GetComponent<manageentryyourturnlist>().setup(newsplit[0], newsplit[1], newsplit[2], spriteavt[int.Parse(newsplit[3])], spriteflag[int.Parse(newsplit[4])], idgame, objme);
             v3start.y = v3start.y - 250.0f;
@@ -521,7 +521,7 @@ public class menumanager : MonoBehaviour
         }
         else
         {
-            string[] split = www.text.Split("&"[0]);
+            string[] split = www.text.Split('&');
             listmode = new string[int.Parse(split[0])];
             for (i = 0; i < int.Parse(split[0]); i++)
             {
