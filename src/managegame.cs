@@ -34,7 +34,7 @@ public class managegame : MonoBehaviour {
 	string[] lista2;
 	string[] lista3;
 	string[] lista4;
-	int[] lista=new int[6];
+	int[] listgood=new int[6];
 	int i;
 	
 	Sprite[] sprimgs=new Sprite[6];
@@ -84,14 +84,14 @@ public class managegame : MonoBehaviour {
 	
 	bool jokerused;
 			
-	void reshuffle(GameObject[] texts)
+	void reshuffle(GameObject[] answers)
 	{
-		for (int t = 0; t < texts.Length; t++ )
+		for (int t = 0; t < answers.Length; t++ )
 		{
-			GameObject tmp = texts[t];
-			int r = Random.Range(t, texts.Length);
-			texts[t] = texts[r];
-			texts[r] = tmp;
+			GameObject tmp = answers[t];
+			int r = Random.Range(t, answers.Length);
+			answers[t] = answers[r];
+			answers[r] = tmp;
 		}
 	}
 		
@@ -100,7 +100,7 @@ public class managegame : MonoBehaviour {
 		if (qon)
 		{
 			timeleft=10f-(Time.time-timestart);
-			int iii;
+			int hundredths;
 			if (timeleft<0)
 			{
 				answer(false);
@@ -113,9 +113,9 @@ public class managegame : MonoBehaviour {
 			}
 			else
 			{
-				iii=(int)(100f*timeleft);				
-				objtime.GetComponent<EnergyBar>().valueCurrent=iii;
-				objtxttime.GetComponent<TextMeshProUGUI>().SetText((iii/100).ToString());
+				hundredths=(int)(100f*timeleft);				
+				objtime.GetComponent<EnergyBar>().valueCurrent=hundredths;
+				objtxttime.GetComponent<TextMeshProUGUI>().SetText((hundredths/100).ToString());
 			}
 		}
 	}
@@ -165,7 +165,7 @@ public class managegame : MonoBehaviour {
 		objanswer[2].GetComponent<settxtanswer>().settxt(lista3[nbr]);
 		objanswer[3].GetComponent<settxtanswer>().settxt(lista4[nbr]);
 			
-		objanswer[lista[nbr]-1].GetComponent<settxtanswer>().isgood();
+		objanswer[listgood[nbr]-1].GetComponent<settxtanswer>().isgood();
 		
 		timestart=Time.time;
 		
@@ -189,13 +189,13 @@ public class managegame : MonoBehaviour {
 		if (PlayerPrefs.GetInt("quizitcoinamount")>=50)
 		{		
 			objmanage.GetComponent<menumanager>().setupbonus(-50);
-			if ((lista[nbr]-1)==0)
+			if ((listgood[nbr]-1)==0)
 			{
 				objanswer[1].GetComponent<settxtanswer>().removebyjoker();
 		   		objanswer[2].GetComponent<settxtanswer>().removebyjoker();
 		   	}
 		   	else
-		   	if ((lista[nbr]-1)==1)
+		   	if ((listgood[nbr]-1)==1)
 		   	{
 		   		objanswer[3].GetComponent<settxtanswer>().removebyjoker();
 		   		objanswer[2].GetComponent<settxtanswer>().removebyjoker();
@@ -230,21 +230,20 @@ public class managegame : MonoBehaviour {
 		{
 			objaudiocorrect.GetComponent<AudioSource>().Play();
 			
-			int temp;
+			int gain;
 			if (timeleft>8f)
 			{
-				temp=100;
+				gain=100;
 			}
 			else			
 			{
-				float fff= timeleft*10f;
-				temp=(int)fff;
-				temp+=20;				
+				gain=(int)(timeleft*10f);
+				gain+=20;				
 			}
 			
-			point+=temp;
+			point+=gain;
 			
-			objtxttime.GetComponent<TextMeshProUGUI>().SetText("+"+temp.ToString()+" points!");
+			objtxttime.GetComponent<TextMeshProUGUI>().SetText("+"+gain.ToString()+" points!");
 			objtxttime.GetComponent<Animator>().SetTrigger("goanim");
 		}
 		else
@@ -473,7 +472,7 @@ public class managegame : MonoBehaviour {
    				lista2[i]=tosplit[3];
    				lista3[i]=tosplit[4];
    				lista4[i]=tosplit[5];
-   				lista[i]=int.Parse(tosplit[6]);
+   				listgood[i]=int.Parse(tosplit[6]);
    				
    				StartCoroutine (loadimg(urlimgs+tosplit[1],i));
 
