@@ -17,17 +17,17 @@ public class manageentrylistfriend : MonoBehaviour
 
     public GameObject objdelete;
     private Vector3 v3scale = new Vector3(0.8f, 0.8f, 1f);
-    private string isfacebook = "0";
+    private string idfacebook = "0";
    
 
-    public void setupfriendlist(string name, string lvl, Sprite flag,Sprite avt,int idfriend, GameObject objmanage, int iduser, string isFB){
-        isfacebook = isFB;
+    public void setupfriendlist(string name, string lvl, Sprite flag,Sprite avt,int idfriend, GameObject objmanage, int iduser, string idfb){
+        idfacebook = idfb;
         objmanagefriend = objmanage;
 
-        if(isfacebook != "0"){
+        if(idfacebook != "0"){
             objname.GetComponent<TextMeshProUGUI>().SetText(name);
             objdelete.SetActive(false);
-            StartCoroutine(LoadPicture(isfacebook));
+            StartCoroutine(LoadPicture(idfacebook));
         }else{
             idfriendship = idfriend;
             idplayer = iduser;
@@ -49,17 +49,17 @@ public class manageentrylistfriend : MonoBehaviour
     }
 
     public void deltefriendship(){
-        if(isfacebook == "0"){
+        if(idfacebook == "0"){
             objmanagefriend.GetComponent<managefriend>().deleteentry(idfriendship);
         }
     }
 
     public void gochalenge(){
-        if(isfacebook == "0"){
+        if(idfacebook == "0"){
             Debug.Log("Go chalenge user : " + idplayer);
             objmanagefriend.GetComponent<managefriend>().gofight(idplayer);
         }else{
-            Debug.Log("Go chalenge FB user : " + isfacebook);
+            Debug.Log("Go chalenge FB user : " + idfacebook);
         }
     }
 

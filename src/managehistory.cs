@@ -159,11 +159,11 @@ public class managehistory : MonoBehaviour {
   	{
   		Debug.Log(str);
   		
-  		string[] tempstr=str.Split('/');
-  		if (tempstr.Length==2)
+  		string[] scores=str.Split('/');
+  		if (scores.Length==2)
   		{
-  			int yourscore=int.Parse(tempstr[0]);
-  			int opponentscore=int.Parse(tempstr[1]);
+  			int yourscore=int.Parse(scores[0]);
+  			int opponentscore=int.Parse(scores[1]);
   			
   			if (yourscore>opponentscore)
   			{//win

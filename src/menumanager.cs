@@ -432,12 +432,12 @@ public class menumanager : MonoBehaviour
             objlistpending[i].GetComponent<RectTransform>().anchoredPosition = v3start;
             objlistpending[i].GetComponent<RectTransform>().localScale = v3scale;
             string[] newsplit = splitpending[i].Split('%');
-            bool blocked = false;
+            bool del = false;
             if (newsplit[3] == "1")
             {
-                blocked = true;
+                del = true;
             }
-            objlistpending[i].GetComponent<manageentrypenginglist>().setup(newsplit[0], newsplit[1], newsplit[4], newsplit[2], spriteavt[int.Parse(newsplit[5])], spriteflag[int.Parse(newsplit[6])], int.Parse(newsplit[8]), objme, blocked);
+            objlistpending[i].GetComponent<manageentrypenginglist>().setup(newsplit[0], newsplit[1], newsplit[4], newsplit[2], spriteavt[int.Parse(newsplit[5])], spriteflag[int.Parse(newsplit[6])], int.Parse(newsplit[8]), objme, del);
             v3start.y = v3start.y - 250.0f;
         }
 
