@@ -135,7 +135,7 @@ public class manageresult : MonoBehaviour {
 				idp2=idfriend;
 				string[] tosplit = www.text.Split('&');
 
-				lvl2=(int.Parse (tosplit[0]))/1000+1;
+				lvl2=int.Parse (tosplit[0])/1000+1;
 				avt2=int.Parse (tosplit[1]);
 				flag2=int.Parse (tosplit[2]);
 				name2=tosplit[3];
@@ -166,9 +166,9 @@ public class manageresult : MonoBehaviour {
 			flag2=int.Parse(tosplit[6]);
 			name2=tosplit[7];
 			idp2=int.Parse (tosplit[4]);
-			int score1=(int.Parse (tosplit[0]));
-			int score2=(int.Parse (tosplit[1]));
-			int pointafter = (int.Parse (tosplit[2]));
+			int score1=int.Parse (tosplit[0]);
+			int score2=int.Parse (tosplit[1]);
+			int pointafter = int.Parse (tosplit[2]);
 			int templvl1 = pointafter/1000+1;
 			int pourcent= pointafter%1000/10;
 			if(templvl1>lvl1)
@@ -180,7 +180,7 @@ public class manageresult : MonoBehaviour {
 			}
 			objtxtpoint.GetComponent<TextMeshProUGUI>().SetText("Level "+templvl1.ToString()+" : "+pourcent.ToString()+"%", 0f);
 
-			objbarpoint.GetComponent<EnergyBar>().valueCurrent= (pointafter%1000/10);
+			objbarpoint.GetComponent<EnergyBar>().valueCurrent= pourcent;
 			setupp2();
 
 			objresult.GetComponent<Animator>().SetTrigger("goshow");
