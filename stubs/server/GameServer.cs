@@ -102,8 +102,8 @@ public class GameServer
         catch (Exception) { }
     }
 
-    Player P(int id) => players.FirstOrDefault(p => p.id == id);
-    Game G(int id) => games.First(g => g.id == id);
+    Player FindPlayer(int id) => players.FirstOrDefault(p => p.id == id);
+    Game FindGame(int id) => games.First(g => g.id == id);
     static int? Score(Game g, int id) => id == g.p1 ? g.s1 : g.s2;
     static int Other(Game g, int id) => id == g.p1 ? g.p2 : g.p1;
     static string List(IEnumerable<string> rows) => rows.Count() + string.Concat(rows.Select(r => "&" + r));
@@ -138,11 +138,11 @@ public class GameServer
             }
             case "getmyturn.php":
                 return List(games.Where(g => g.p2 == Int("id") && g.s2 == null).Select(g =>
-                    g.id + "%" + P(g.p1).nick + "/" + Category(g.mode) + "/" + g.created.ToString("dd-MM HH:mm") + "/" + P(g.p1).avt + "/" + P(g.p1).flag));
+                    g.id + "%" + FindPlayer(g.p1).nick + "/" + Category(g.mode) + "/" + g.created.ToString("dd-MM HH:mm") + "/" + FindPlayer(g.p1).avt + "/" + FindPlayer(g.p1).flag));
             case "getmypending2.php":
                 return List(games.Where(g => g.p1 == Int("id") && g.s2 == null).Select(g =>
                 {
-                    var o = P(g.p2);
+                    var o = FindPlayer(g.p2);
                     return (o?.nick ?? "?") + "%" + Category(g.mode) + "%" + (g.s1 ?? 0) + "%" + (g.joined ? 0 : 1) + "%" + g.created.ToString("dd-MM HH:mm")
                         + "%" + (o?.avt ?? 0) + "%" + (o?.flag ?? 0) + "%0%" + g.id;
                 }));
@@ -153,7 +153,7 @@ public class GameServer
             }
             case "newover.php":
             {
-                var p = P(Int("nick"));
+                var p = FindPlayer(Int("nick"));
                 return Finished(p.id).Count(g => g.finish > p.seen).ToString();
             }
             case "gamescan.php":
@@ -173,13 +173,13 @@ public class GameServer
             }
             case "gamejoin.php":
             {
-                var g = G(Int("idg"));
+                var g = FindGame(Int("idg"));
                 g.p2 = Int("idp");
                 g.joined = true;
                 return "1";
             }
             case "getidquestion.php":
-                return string.Join("&", G(Int("idgame")).questions);
+                return string.Join("&", FindGame(Int("idgame")).questions);
             case "getquestion.php":
             {
                 var x = questions[Int("idq") - 1];
@@ -187,19 +187,19 @@ public class GameServer
             }
             case "p1score2.php":
             {
-                var g = G(Int("idg"));
+                var g = FindGame(Int("idg"));
                 if (g.s2 == null) g.s1 = Int("score");
-                var o = P(g.p2);
+                var o = FindPlayer(g.p2);
                 return o == null ? "" : o.points + "&" + o.avt + "&" + o.flag + "&" + o.nick;
             }
             case "p2score.php":
             {
-                var g = G(Int("idg"));
+                var g = FindGame(Int("idg"));
                 if (g.s2 != null) return "";
                 g.s2 = Int("score");
                 g.s1 ??= -1;
                 g.finish = g.order = ++seq;
-                Player me = P(g.p2), him = P(g.p1);
+                Player me = FindPlayer(g.p2), him = FindPlayer(g.p1);
                 me.points += g.s2.Value;
                 him.points += Math.Max(g.s1.Value, 0);
                 return g.s2 + "&" + g.s1 + "&" + me.points + "&" + him.points + "&" + him.id + "&" + him.avt + "&" + him.flag + "&" + him.nick;
@@ -213,7 +213,7 @@ public class GameServer
             }
             case "getidpushbyid.php":
             {
-                var p = P(Int("id"));
+                var p = FindPlayer(Int("id"));
                 return p.id + "&" + p.lg;
             }
             case "stats.php":
@@ -231,7 +231,7 @@ public class GameServer
             }
             case "changeinfo.php":
             {
-                var p = P(Int("id"));
+                var p = FindPlayer(Int("id"));
                 p.lg = Int("lg");
                 p.avt = Int("avt");
                 p.flag = Int("flag");
@@ -242,7 +242,7 @@ public class GameServer
                 int id = Int("id");
                 return List(friendships.Where(f => f.a == id || f.b == id).Select(f =>
                 {
-                    var o = P(f.a == id ? f.b : f.a);
+                    var o = FindPlayer(f.a == id ? f.b : f.a);
                     return f.id + "/" + o.nick + "/" + o.points + "/" + o.avt + "/" + o.flag + "/" + o.id;
                 }));
             }
@@ -260,12 +260,12 @@ public class GameServer
             case "history2.php":
             {
                 int id = Int("id");
-                var p = P(id);
+                var p = FindPlayer(id);
                 if (Int("page") == 0) p.seen = seq;
                 var rows = games.Where(g => g.p1 == id || g.p2 == id).OrderByDescending(g => g.order).Skip(4 * Int("page")).Take(4);
                 return List(rows.Select(g =>
                 {
-                    var o = P(Other(g, id));
+                    var o = FindPlayer(Other(g, id));
                     int? mine = Score(g, id), his = Score(g, Other(g, id));
                     string status = g.s2 == null ? (g.p2 == id ? "Your turn" : "Waiting") : mine > his ? "Victory" : mine < his ? "Defeat" : "Tie";
                     return Category(g.mode) + "%" + (g.s2 == null ? (mine?.ToString() ?? "-") : mine + "/" + his) + "%" + (o?.nick ?? "?") + "%" + g.created.ToString("dd/MM/yyyy")
